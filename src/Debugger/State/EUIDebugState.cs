@@ -1,0 +1,7 @@
+namespace Branevia.UI.Debugger.State
+{
+	public enum EUIDebugState : byte {
+		ConfigurationLoad,
+		ChangeState
+	}
+}

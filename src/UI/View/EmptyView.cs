@@ -1,0 +1,9 @@
+using Branevia.UI.Base;
+
+namespace Branevia.UI.View
+{
+	public sealed class EmptyView : BaseView<BaseController>
+	{
+        public EmptyView() : base() { }
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+using Branevia.DataStructures;
+using UnityEngine;
+
+namespace Branevia.UI.Base.Data {
+   [Serializable]
+   public class UIContext : StringStringDictionary {
+   }
+}
