@@ -43,7 +43,7 @@ namespace Branevia.UI.Base.Components
 
             if (UIManager.Instance.CurrentStates.Count > 0)
             {
-                UIManager.Instance.ChangeState(_lastState, pContext: _lastContext);
+                UIManager.Instance.ChangeState(_lastState, pUiContext: _lastContext);
             }
         }
 

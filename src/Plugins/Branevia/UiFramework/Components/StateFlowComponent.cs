@@ -92,7 +92,7 @@ namespace Branevia.UI.Base.Components
                 }
             }
 
-            UIManager.Instance.ChangeState(nextState, pContext: _stateChangeMap.ContainsKey(nextState) ? _stateChangeMap[nextState].Value : null);
+            UIManager.Instance.ChangeState(nextState, pUiContext: _stateChangeMap.ContainsKey(nextState) ? _stateChangeMap[nextState].Value : null);
         }
     }
 }

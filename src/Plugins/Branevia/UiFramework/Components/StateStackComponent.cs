@@ -10,6 +10,7 @@ namespace Branevia.UI.Base.Components
         private static readonly KeyValuePair<string, UIContext> _defaultContext = new KeyValuePair<string, UIContext>();
         private Stack<KeyValuePair<string,UIContext>> _stateQueue;
         private KeyValuePair<string, UIContext> _lastRemovedState = _defaultContext;
+        private readonly Dictionary<string, UIContext> _enteredContextMap = new Dictionary<string, UIContext>();
         [SerializeField] private List<string> _possibleStateList;
 
         private void Awake()
@@ -37,6 +38,9 @@ namespace Branevia.UI.Base.Components
             }
 
             var pair = new KeyValuePair<string, UIContext>(pToState, pUiContext);
+            UIContext fromContext;
+            _enteredContextMap.TryGetValue(pFromState, out fromContext);
+            _enteredContextMap[pToState] = pUiContext;
 
             if (!_possibleStateList.Contains(pFromState) || pair.Equals(_lastRemovedState))
             {
@@ -44,7 +48,7 @@ namespace Branevia.UI.Base.Components
                 return;
             }
 
-            _stateQueue.Push(pair);
+            _stateQueue.Push(new KeyValuePair<string, UIContext>(pFromState, fromContext));
         }
 
         public void OnPointerClick(PointerEventData pEventData)
@@ -57,7 +61,7 @@ namespace Branevia.UI.Base.Components
 
             if( !_defaultContext.Equals( pair ) )
             {
-                UIManager.Instance.ChangeState(pair.Key, pContext: pair.Value);
+                UIManager.Instance.ChangeState(pair.Key, pUiContext: pair.Value);
             }
         }
 

@@ -1,0 +1,10 @@
+namespace Branevia.DataStructures
+{
+    using System;
+    using System.Collections.Generic;
+
+    [Serializable]
+    public class SerializableDictionary<TKey, TValue> : Dictionary<TKey, TValue>
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Branevia.DataStructures
+{
+    using System;
+
+    [Serializable]
+    public class StringStringDictionary : SerializableDictionary<string, string>
+    {
+    }
+}
