@@ -22,7 +22,7 @@ namespace Branevia.UI.Tests
             }
         }
 
-        private class Caption
+        internal class Caption
         {
             public string Title { get; set; }
         }
