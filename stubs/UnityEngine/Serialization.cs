@@ -30,7 +30,7 @@ namespace UnityEngine
 
         private static bool IsSerializableClass(Type pType)
         {
-            return pType.IsClass && !pType.IsAbstract && pType.IsDefined(typeof(SerializableAttribute), false);
+            return pType.IsClass && pType != typeof(string) && !pType.IsAbstract && pType.IsDefined(typeof(SerializableAttribute), false);
         }
 
         private static object NewInstance(Type pType)
