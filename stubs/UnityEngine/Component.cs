@@ -162,16 +162,6 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public int childCount
-        {
-            get { return _children.Count; }
-        }
-
-        public Transform GetChild(int pIndex)
-        {
-            return _children[pIndex];
-        }
-
         public void SetParent(Transform pParent, bool pWorldPositionStays)
         {
             if (_parent != null)

@@ -18,14 +18,6 @@ namespace UnityEngine
             AddComponent(typeof(Transform));
         }
 
-        public GameObject(string pName, params Type[] pComponents) : this(pName)
-        {
-            foreach (var type in pComponents)
-            {
-                AddComponent(type);
-            }
-        }
-
         public Transform transform
         {
             get { return (Transform) _components[0]; }
