@@ -94,23 +94,23 @@ namespace UnityEngine
                 }
                 return array;
             }
-            if (pValue is IList || pValue is IDictionary)
+            if (pValue is IDictionary)
             {
-                var collection = NewInstance(type);
-                foreach (var item in (IEnumerable) pValue)
+                var dictionary = (IDictionary) NewInstance(type);
+                foreach (DictionaryEntry entry in (IDictionary) pValue)
                 {
-                    var list = collection as IList;
-                    if (list != null)
-                    {
-                        list.Add(Copy(item, pCloneMap));
-                    }
-                    else
-                    {
-                        var entry = (DictionaryEntry) item;
-                        ((IDictionary) collection).Add(entry.Key, Copy(entry.Value, pCloneMap));
-                    }
+                    dictionary.Add(entry.Key, Copy(entry.Value, pCloneMap));
                 }
-                return collection;
+                return dictionary;
+            }
+            if (pValue is IList)
+            {
+                var list = (IList) NewInstance(type);
+                foreach (var item in (IList) pValue)
+                {
+                    list.Add(Copy(item, pCloneMap));
+                }
+                return list;
             }
             if (type != null && IsSerializableClass(type))
             {
