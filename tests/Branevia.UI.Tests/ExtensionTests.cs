@@ -81,6 +81,8 @@ namespace Branevia.UI.Tests
             toggle.GetComponent<Animator>().SetController("Idle", ("isOn", AnimatorControllerParameterType.Bool, null));
             var missing = Make("Missing", typeof(Toggle), typeof(Animator), typeof(ToggleTrigger));
             Animate(missing);
+            Make("NoAnimator", typeof(Toggle), typeof(ToggleTrigger));
+            Make("NoToggle", typeof(ToggleTrigger));
             Start();
             var animator = toggle.GetComponent<Animator>();
 
@@ -90,6 +92,8 @@ namespace Branevia.UI.Tests
             Host.Frame();
             Assert.False(animator.GetBool(Animator.StringToHash("isOn")));
             Assert.Contains("Could not find IsOn parameter on animator", Log);
+            Assert.Contains("Unable to find a Animator", Log);
+            Assert.Contains("Unable to find a Toggle", Log);
         }
 
         [Fact]

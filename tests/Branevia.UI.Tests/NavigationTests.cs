@@ -16,7 +16,7 @@ namespace Branevia.UI.Tests
             Configuration();
             var credits = View("Credits");
             var button = Fill<ChangeStateComponent>(Make("Button", typeof(Button), typeof(ChangeStateComponent)),
-                "{'_state': 'Options', '_possibleStateList': ['Options', 'Credits']}");
+                "{'_state': 'Options', '_context': {'Title': 'Opt'}, '_possibleStateList': ['Options', 'Credits']}");
             var onEnable = Fill<ChangeStateComponent>(Make("OnEnable", typeof(ChangeStateComponent)),
                 "{'_state': 'Credits', '_context': {'Title': 'Hi'}, '_dispatchOnEnable': true}");
             Start(onEnable);
@@ -28,11 +28,14 @@ namespace Branevia.UI.Tests
             button.GetComponent<Button>().interactable = true;
             Click(button);
             Assert.Equal("Options", States);
+            Assert.Equal("Opt", Manager.CurrentStateContextMap[0].Value["Title"]);
 
-            Manager.ChangeState("Credits");
+            var context = new UIContext();
+            Manager.ChangeState("Credits", pUiContext: context);
             Manager.ChangeState("Main");
             Click(button);
             Assert.Equal("Credits", States);
+            Assert.Same(context, Manager.CurrentStateContextMap[0].Value);
 
             Manager.ChangeState("Main");
             onEnable.SetActive(true);
@@ -126,10 +129,12 @@ namespace Branevia.UI.Tests
 
             Click(flow);
             Assert.Equal("Options", States);
-            Manager.ChangeState("Credits");
-            Manager.ChangeState("Options");
+            var context = new UIContext();
+            Manager.ChangeState("Credits", pUiContext: context);
+            Manager.ChangeState("Options", pUiContext: new UIContext());
             Click(flow);
             Assert.Equal("Credits", States);
+            Assert.Same(context, Manager.CurrentStateContextMap[0].Value);
 
             Click(flow);
             Assert.Contains("Could not find a state to go to", Log);

@@ -15,6 +15,7 @@ namespace Branevia.UI.Extension
 			if (_toggle == null)
 			{
 				Debug.LogError("Unable to find a Toggle");
+				Destroy(this);
 				return;
 			}
 
@@ -22,6 +23,7 @@ namespace Branevia.UI.Extension
 			if(_animator == null)
 			{
 				Debug.LogError("Unable to find a Animator");
+				Destroy(this);
 				return;
 			}
 

@@ -123,7 +123,7 @@ namespace Branevia.UI.Base.Components
 
             if (_toggle != null && _toggle.isOn && _toggle.IsInteractable() || (_toggle == null && (_button == null || _button.IsInteractable())))
             {
-                UIManager.Instance.ChangeState(_lastState);
+                UIManager.Instance.ChangeState(_lastState, pUiContext: _lastContext);
             }
         }
     }

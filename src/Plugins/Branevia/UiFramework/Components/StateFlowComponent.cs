@@ -12,6 +12,7 @@ namespace Branevia.UI.Base.Components
 
         private int _stateChangeCount;
         private Dictionary<string, KeyValuePair<int, UIContext>> _stateChangeMap;
+        private readonly Dictionary<string, UIContext> _enteredContextMap = new Dictionary<string, UIContext>();
 
         private void Awake()
         {
@@ -41,7 +42,10 @@ namespace Branevia.UI.Base.Components
 
 
             _stateChangeCount++;
-            _stateChangeMap[pFromState] = new KeyValuePair<int, UIContext>(_stateChangeCount, pUiContext);
+            UIContext fromContext;
+            _enteredContextMap.TryGetValue(pFromState, out fromContext);
+            _enteredContextMap[pToState] = pUiContext;
+            _stateChangeMap[pFromState] = new KeyValuePair<int, UIContext>(_stateChangeCount, fromContext);
         }
 
         public void OnPointerClick(PointerEventData pEventData)
