@@ -63,6 +63,14 @@ namespace Branevia.UI.Tests
             Assert.Equal(new[] { true, false, false }, new[] { main.activeSelf, options.activeSelf, popup.activeSelf });
             Manager.ChangeState("Options");
             Assert.Equal(new[] { false, true }, new[] { main.activeSelf, options.activeSelf });
+
+            foreach (var forceActiveViews in new[] { "false", "true" })
+            {
+                NewWorld();
+                Configuration(", '_forceActiveViews': " + forceActiveViews);
+                Start();
+                Assert.Equal("Main", States);
+            }
         }
 
         [Fact]
@@ -156,9 +164,12 @@ namespace Branevia.UI.Tests
             Configuration();
             var options = View("Options");
             Start();
+            string shownTitle = null;
+            options.GetComponent<AbstractView>().OnVisibilityChange += (pView, pVisible) => shownTitle = pView.Context<Caption>().Title;
 
             Manager.ChangeState("Options", pUiContext: new UIContext { { "Title", "Hello" } });
             Assert.Equal("Hello", options.GetComponent<AbstractView>().Context<Caption>().Title);
+            Assert.Equal("Hello", shownTitle);
         }
 
         [Fact]
@@ -167,13 +178,15 @@ namespace Branevia.UI.Tests
             Configuration(", '_stateChangeCooldown': 0.5");
             Start();
 
+            var context = new UIContext();
             Manager.ChangeState("Options");
-            Manager.ChangeState("Credits");
+            Manager.ChangeState("Credits", pUiContext: context);
             Assert.Equal("Options", States);
             Host.Frame(0.3f);
             Assert.Equal("Options", States);
             Host.Frame(0.3f);
             Assert.Equal("Credits", States);
+            Assert.Same(context, Manager.CurrentStateContextMap[0].Value);
         }
 
         [Fact]
@@ -182,7 +195,9 @@ namespace Branevia.UI.Tests
             Configuration(", '_blockStateChangeDuringTransitions': true");
             var main = View("Main", ", '_transitionOutroTriggers': [{'FromState': 'Main', 'Trigger': 'Exit'}]");
             Animate(main, "Exit");
-            Start();
+            var credits = View("Credits", ", '_introDelay': 0.5, '_transitionOutroTriggers': [{'Trigger': 'Exit'}]");
+            Animate(credits, "Exit");
+            Start(credits);
 
             Manager.ChangeState("Options");
             Manager.ChangeState("Credits");
@@ -192,6 +207,11 @@ namespace Branevia.UI.Tests
             Assert.False(main.activeSelf);
             Manager.ChangeState("Credits");
             Assert.Equal("Credits", States);
+
+            // Hidden before its intro delay ends, an inactive view has no outro to wait for
+            Manager.ChangeState("Options");
+            Manager.ChangeState("Main");
+            Assert.Equal("Main", States);
         }
 
         [Fact]
@@ -220,6 +240,14 @@ namespace Branevia.UI.Tests
             Assert.True(view.activeSelf);
             Host.Frame();
             Assert.False(view.activeSelf);
+
+            // Shown again before its outro ends, the view stays shown
+            Manager.ChangeState("Options");
+            Manager.ChangeState("Credits");
+            Manager.ChangeState("Options");
+            Host.Frame();
+            Host.Frame();
+            Assert.True(view.activeSelf);
         }
 
         [Fact]

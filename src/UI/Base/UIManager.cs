@@ -18,7 +18,7 @@ namespace Branevia.UI.Base
         private readonly Dictionary<int, KeyValuePair<string, UIContext>> _currentStateContextMap = new Dictionary<int, KeyValuePair<string, UIContext>>();
         private readonly Dictionary<int, string> _currentStateMap = new Dictionary<int, string>();
         private readonly Dictionary<int, float> _currentLayerCooldown = new Dictionary<int, float>();
-        private readonly Dictionary<int, string> _currentStateQueue = new Dictionary<int, string>();
+        private readonly Dictionary<int, KeyValuePair<string, UIContext>> _currentStateQueue = new Dictionary<int, KeyValuePair<string, UIContext>>();
         private readonly List<int> _allLayers = new List<int>();
         private readonly List<int> _layersWithCooldownFinished = new List<int>();
 
@@ -153,7 +153,7 @@ namespace Branevia.UI.Base
                 {
                     if (!pForce && _currentLayerCooldown.ContainsKey(layer))
                     {
-                        _currentStateQueue[layer] = pViewState;
+                        _currentStateQueue[layer] = new KeyValuePair<string, UIContext>(pViewState, pUiContext);
                         return;
                     }
 
@@ -314,7 +314,7 @@ namespace Branevia.UI.Base
                     {
                         var queuedState = _currentStateQueue[finishedLayer];
                         _currentStateQueue.Remove(finishedLayer);
-                        ChangeState(queuedState, true);
+                        ChangeState(queuedState.Key, true, queuedState.Value);
                     }
                 }
             }

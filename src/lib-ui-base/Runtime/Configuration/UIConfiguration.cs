@@ -64,8 +64,11 @@ namespace Branevia.UI.Base.Config {
                viewList[i].BindManager();
             } else {
                viewList[i].BindManager();
-               SetDefaultState();
             }
+         }
+
+         if (!_forceActiveViews || viewList.Count == 0) {
+            SetDefaultState();
          }
 
          if (_stateChangeCooldown != 0) {

@@ -105,8 +105,8 @@ namespace Branevia.UI.Base
                     return false;   
                 }
             }
-            Show(pPreviousState, pCurrentState);
             _context =pUiContext;
+            Show(pPreviousState, pCurrentState);
             return true;
         }
 
@@ -250,7 +250,10 @@ namespace Branevia.UI.Base
                 ViewAnimator.OnOutroAnimationFinish -= HideView;
             }
 
-            ViewActive = false;
+            if (!Visible)
+            {
+                ViewActive = false;
+            }
         }
 
         private void TriggerInternalAnimation(string pPreviousState, string pCurrentState)

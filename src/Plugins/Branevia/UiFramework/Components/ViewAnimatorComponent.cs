@@ -71,6 +71,10 @@ namespace Branevia.UI.Base.Components
                 {
                     StartCoroutine(WaitForOutroAnimationEnd(Animator));
                 }
+                else
+                {
+                    NotifyOutroAnimationFinished();
+                }
             }
             else
             {
