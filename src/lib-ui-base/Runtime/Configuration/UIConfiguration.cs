@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Branevia.Pattern.Singleton;
 using Branevia.UI.Debugger.State;
 using Branevia.Util;
 using UnityEngine;
@@ -79,8 +80,8 @@ namespace Branevia.UI.Base.Config {
       }
 
       private void SetDefaultState() {
-         if (Branevia.Pattern.Singleton.Singleton<UIDebugStateManager>.Instance.IsDebugEnabled(EUIDebugState.ConfigurationLoad)) {{
-            Debug.LogWarningFormat("Trying to set default states");}
+         if (Singleton<UIDebugStateManager>.Instance.IsDebugEnabled(EUIDebugState.ConfigurationLoad)) {
+            Debug.LogWarningFormat("Trying to set default states");
          }
 
          _initialStateSet = true;
@@ -92,7 +93,7 @@ namespace Branevia.UI.Base.Config {
       }
 
       private void OnVisibilityChange(AbstractView pView, bool pVisible) {
-         if (Branevia.Pattern.Singleton.Singleton<UIDebugStateManager>.Instance.IsDebugEnabled(EUIDebugState.ConfigurationLoad)) {
+         if (Singleton<UIDebugStateManager>.Instance.IsDebugEnabled(EUIDebugState.ConfigurationLoad)) {
             Debug.LogWarningFormat("View {0} set as {1}", pView.gameObject.name, pVisible);
             Debug.LogWarningFormat("View count {0} hidden views {1}", _abstractViewCount, _hiddenViewSet.Count);
          }

@@ -55,7 +55,8 @@ namespace Branevia.UI.Debugger {
          HashSet<int> layerSet = new HashSet<int>(stateMap.Values);
          List<string> currentList = UIManager.Instance.CurrentStates;
          foreach (int layer in layerSet) {
-            if (layer < 0) {continue;
+            if (layer < 0) {
+               continue;
             }
 
             List<string> possibleStates = PossibleStates(layer, stateMap);
