@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Branevia.UI.Base.Config;
 using Branevia.UI.Base.Data;
 using Branevia.UI.StateValidation;
 using UnityEngine;
@@ -143,8 +144,8 @@ namespace Branevia.UI.Base
 
                 if (!_currentStateContextMap.ContainsKey(layer))
                 {
-                    _currentStateContextMap[layer] = new KeyValuePair<string, UIContext>("NONE", null);
-                    _currentStateMap[layer] = "NONE";
+                    _currentStateContextMap[layer] = new KeyValuePair<string, UIContext>(StateEntry.EmptyStateName, null);
+                    _currentStateMap[layer] = StateEntry.EmptyStateName;
                 }
 
                 if (!_currentStateContextMap[layer].Key.Equals(pViewState) ||
@@ -204,10 +205,10 @@ namespace Branevia.UI.Base
             }
 
             var currentStateContext = _currentStateContextMap[pLayer];
-            NotifyViewStateWillChange(currentStateContext.Key, "NONE", pLayer, null);
+            NotifyViewStateWillChange(currentStateContext.Key, StateEntry.EmptyStateName, pLayer, null);
             _currentStateContextMap.Remove(pLayer);
             _currentStateMap.Remove(pLayer);
-            NotifyViewStateChanged(currentStateContext.Key, "NONE", pLayer, null);
+            NotifyViewStateChanged(currentStateContext.Key, StateEntry.EmptyStateName, pLayer, null);
         }
 
         public void SetUIStateValidator(IUIStateValidator uiStateValidator)

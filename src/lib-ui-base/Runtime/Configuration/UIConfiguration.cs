@@ -86,7 +86,7 @@ namespace Branevia.UI.Base.Config {
 
          _initialStateSet = true;
          foreach (DefaultStateEntry entry in _defaultState) {
-            if (entry.State != "NONE") {
+            if (entry.State != StateEntry.EmptyStateName) {
                UIManager.Instance.ChangeState(entry.State);
             }
          }
@@ -125,7 +125,7 @@ namespace Branevia.UI.Base.Config {
       }
 
       public List<string> GetAllPossibleStates() {
-         List<string> stateList = new List<string>() {"NONE"};
+         List<string> stateList = new List<string>() {StateEntry.EmptyStateName};
          stateList.AddRange(GetPossibleStates());
          return stateList;
       }
@@ -149,7 +149,7 @@ namespace Branevia.UI.Base.Config {
          return possibleStates;
       }
       public List<string> GetAllPossibleStatesInLayer(int pLayer) {
-         List<string> stateList = new List<string>() {"NONE"};
+         List<string> stateList = new List<string>() {StateEntry.EmptyStateName};
          stateList.AddRange(GetPossibleStatesInLayer(pLayer));
          return stateList;
       }

@@ -115,7 +115,7 @@ namespace Branevia.UI.Base
             // If nothing is specified, the object will always be displayed
             if (ShowOnStateList.Count == 0)
             {
-                return "NONE";
+                return StateEntry.EmptyStateName;
             }
 
             foreach (var state in pCurrentStateList)

@@ -107,9 +107,9 @@ namespace Branevia.UI.Base.Components
             var triggerList = new List<string>();
             foreach (T transition in pTransitionList)
             {
-                bool fromStateListed = (transition.FromStateList.Count == 0 || transition.FromStateList.Contains("NONE")
+                bool fromStateListed = (transition.FromStateList.Count == 0 || transition.FromStateList.Contains(StateEntry.EmptyStateName)
                                         || transition.FromStateList.Contains(pFirstState));
-                bool toStateListed = (transition.ToStateList.Count == 0 || transition.ToStateList.Contains("NONE") ||
+                bool toStateListed = (transition.ToStateList.Count == 0 || transition.ToStateList.Contains(StateEntry.EmptyStateName) ||
                                       transition.ToStateList.Contains(pSecondState));
                 if (!toStateListed || !fromStateListed || triggerList.Contains(transition.Trigger))
                 {
