@@ -4,6 +4,5 @@ namespace Branevia.UI.View
 {
 	public sealed class EmptyView : BaseView<BaseController>
 	{
-        public EmptyView() : base() { }
 	}
 }

@@ -8,7 +8,6 @@ namespace Branevia.UI.Base
     using Components;
     using Config;
     using Data;
-    using DataStructures;
     using UnityEngine;
 
     [RequireComponent(typeof (ViewConfiguration))]
@@ -39,7 +38,7 @@ namespace Branevia.UI.Base
             Type typeOfT = typeof(T);
             var instance = (T) Activator.CreateInstance(typeOfT);
 
-            foreach (var kvp in (SerializableDictionary<string,string>) _context)
+            foreach (var kvp in _context)
             {
                 typeOfT.GetProperty(kvp.Key).SetValue(instance, kvp.Value, null);
             }
@@ -105,7 +104,7 @@ namespace Branevia.UI.Base
                     return false;   
                 }
             }
-            _context =pUiContext;
+            _context = pUiContext;
             Show(pPreviousState, pCurrentState);
             return true;
         }
