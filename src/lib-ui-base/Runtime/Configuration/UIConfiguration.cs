@@ -62,10 +62,9 @@ namespace Branevia.UI.Base.Config {
                }
 
                viewList[i].gameObject.SetActive(true);
-               viewList[i].BindManager();
-            } else {
-               viewList[i].BindManager();
             }
+
+            viewList[i].BindManager();
          }
 
          if (!_forceActiveViews || viewList.Count == 0) {
